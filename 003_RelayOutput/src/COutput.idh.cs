@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using RelayOutput.Models;
 using RelayOutput.Services;
 using RelayOutput.UI;
+using RelayOutput.Uploader;
 using RelayOutput.ViewModels;
 using SNAGITLib;
 using MessageBox = System.Windows.Forms.MessageBox;

@@ -8,7 +8,7 @@ namespace RelayOutput
 	[PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
 	public static class Utils
 	{
-		public static void SelectAllIfTabbedTo(TextBox textBox)
+		public static void SelectAllIfTabbedTo(this TextBox textBox)
 		{
 			textBox.Enter += textBox_Enter_SelectAllIfTabbedTo;
 		}

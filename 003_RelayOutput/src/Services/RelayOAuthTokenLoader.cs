@@ -9,22 +9,22 @@ namespace RelayOutput.Services
     {
         public bool IntegratedTechSmithIdentity { get; set; }
 
-        private TechSmithIdentityUser _techSmithIdentityUser;
+        private ObsaDexIdentityUser _techSmithIdentityUser;
 
-        public TechSmithIdentityUser TechSmithIdentityUser
+        public ObsaDexIdentityUser ObsaDexIdentityUser
         {
             get
             {
                 if (_techSmithIdentityUser == null)
-                    ReadTechSmithIdentityUser();
+                    ReadObsaDexIdentityUser();
 
                 return _techSmithIdentityUser;
             }
         }
 
-        private void ReadTechSmithIdentityUser()
+        private void ReadObsaDexIdentityUser()
         {
-            TechSmithIdentityUser output = null;
+            ObsaDexIdentityUser output = null;
 
             var filename = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TechSmith", "Snagit", "{C1B6459E-3DAB-4E81-94DC-69729ADD3CC6}");
 
@@ -42,10 +42,10 @@ namespace RelayOutput.Services
 
                     if (!string.IsNullOrWhiteSpace(xml))
                     {
-                        var serializer = new XmlSerializer(typeof(TechSmithIdentityUser));
+                        var serializer = new XmlSerializer(typeof(ObsaDexIdentityUser));
 
                         using (TextReader textReader = new StringReader(xml))
-                            output = serializer.Deserialize(textReader) as TechSmithIdentityUser;
+                            output = serializer.Deserialize(textReader) as ObsaDexIdentityUser;
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System.Xml;
 using RelayOutput.Models;
+using RelayOutput.Rest;
 
 namespace RelayOutput.Services
 {
@@ -45,7 +46,7 @@ namespace RelayOutput.Services
             return authenticationSuccessful;
         }
 
-        public RelayUser ConvertTechSmithIdentityUserToRelayUser(TechSmithIdentityUser techSmithIdentityUser)
+        public RelayUser ConvertTechSmithIdentityUserToRelayUser(ObsaDexIdentityUser techSmithIdentityUser)
         {
             var relayUser = new RelayUser();
 

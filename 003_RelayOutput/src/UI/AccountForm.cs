@@ -83,7 +83,7 @@ namespace RelayOutput.UI
                 if (useTechSmithLogin == true)
                 {
                     var wb = new WebBrowser();
-                    wb.Navigate(new Uri(loginUrl + Constants.TechSmithRelayAPIKey + "&logout=true"));
+                    wb.Navigate(new Uri(loginUrl + Constants.ObsaDexRelayAPIKey + "&logout=true"));
                     ExpireCookies("https://google.com/");
                     ExpireCookies("https://twitter.com/");
                     ExpireCookies("https://facebook.com/");

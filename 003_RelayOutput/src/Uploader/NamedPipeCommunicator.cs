@@ -3,6 +3,7 @@ using System.IO.Pipes;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using RelayOutput.Services;
 
 namespace RelayOutput.Uploader
 {
@@ -10,8 +11,10 @@ namespace RelayOutput.Uploader
 	/// Single shared instance. Each request opens its own pipe connection, writes once and reads
 	/// once.
 	/// </summary>
-	public class NamedPipeCommunicator
+	public class NamedPipeCommunicator : INamedPipeCommunicator
 	{
+		private readonly IUploaderConfig _uploaderConfig;
+
 		static readonly NamedPipeCommunicator _instance = new NamedPipeCommunicator();
 
 		public static NamedPipeCommunicator GetInstance()
@@ -21,6 +24,11 @@ namespace RelayOutput.Uploader
 
 		private NamedPipeCommunicator()
 		{
+		}
+
+		public NamedPipeCommunicator(IUploaderConfig uploaderConfig)
+		{
+			_uploaderConfig = uploaderConfig;
 		}
 
 		#region Public methods 

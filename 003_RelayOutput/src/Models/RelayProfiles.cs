@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using RelayOutput.Rest;
+
+namespace RelayOutput.Models
+{
+    public class RelayProfiles : List<BindableProfile>
+    {
+    }
+}
