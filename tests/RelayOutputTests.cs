@@ -79,8 +79,11 @@ namespace Tests
             var viewModel = RelayStandIns.CreateViewModel(host, new FakeRelayService { LoginType = loginType }, null, new FakeTokenLoader(),
                 RelayDestinationViewModel.RelayStateGroup.SubmitState);
 
-            using (var form = viewModel.CreateLoginForm(new RelayPreferences()))
-                Assert.IsType(formType, form);
+            RelayStandIns.OnUiThread(() =>
+            {
+                using (var form = viewModel.CreateLoginForm(new RelayPreferences()))
+                    Assert.IsType(formType, form);
+            });
         }
 
         [Fact]
@@ -133,17 +136,20 @@ namespace Tests
         public void AccountForm_ShowsTheSavedUser_AndLogOutEmptiesThePreferences()
         {
             NewHost(Settings(true, Profile("1", "Talks", true))).CreateOutput();
-            using (var accountForm = new AccountForm(new RelayOutput.Uploader.NamedPipeCommunicator(new UploaderConfig())))
+            RelayStandIns.OnUiThread(() =>
             {
-                accountForm.Show();
-                Application.DoEvents();
-                Assert.Equal("ann", accountForm.Controls["UsernameLabel"].Text);
+                using (var accountForm = new AccountForm(new RelayOutput.Uploader.NamedPipeCommunicator(new UploaderConfig())))
+                {
+                    accountForm.Show();
+                    Application.DoEvents();
+                    Assert.Equal("ann", accountForm.Controls["UsernameLabel"].Text);
 
-                ((Button)accountForm.Controls["LogOutButton"]).PerformClick();
+                    ((Button)accountForm.Controls["LogOutButton"]).PerformClick();
 
-                Assert.Equal("Not logged in", accountForm.Controls["UsernameLabel"].Text);
-                accountForm.Close();
-            }
+                    Assert.Equal("Not logged in", accountForm.Controls["UsernameLabel"].Text);
+                    accountForm.Close();
+                }
+            });
             var preferences = new RelayPreferencesReaderWriter().LoadRelayPreferences();
             Assert.False(preferences.IsAuthenticated());
             Assert.Empty(preferences.Profiles);
@@ -152,15 +158,18 @@ namespace Tests
         [Fact]
         public void UpdateRelayForm_LinksToTheConfiguredServer()
         {
-            using (var updateForm = new UpdateRelayForm())
+            RelayStandIns.OnUiThread(() =>
             {
-                updateForm.Show();
-                Application.DoEvents();
+                using (var updateForm = new UpdateRelayForm())
+                {
+                    updateForm.Show();
+                    Application.DoEvents();
 
-                Assert.Equal("http://127.0.0.1:18765/", updateForm.Controls.OfType<GroupBox>().Single().Controls["link"].Text);
-                Assert.Equal("http://127.0.0.1:18765/clientdownload.aspx", updateForm.ActualLink);
-                updateForm.Close();
-            }
+                    Assert.Equal("http://127.0.0.1:18765/", updateForm.Controls.OfType<GroupBox>().Single().Controls["link"].Text);
+                    Assert.Equal("http://127.0.0.1:18765/clientdownload.aspx", updateForm.ActualLink);
+                    updateForm.Close();
+                }
+            });
         }
 
         private class FakeTokenLoader : IRelayOAuthTokenLoader

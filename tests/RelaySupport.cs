@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -74,27 +75,57 @@ namespace Tests
             _uploader.Kill();
         }
 
+        private static readonly BlockingCollection<Action> UiWork = new BlockingCollection<Action>();
+        private static Thread _uiThread;
+
         /// <summary>
-        /// Runs body on an STA thread with a message loop, as the host's UI thread; the loop ends
-        /// when the host's async output finishes or body starts none.
+        /// Runs body on the tests' one UI thread (an STA thread; Mono's WinForms posts back only to
+        /// the first thread that used it), pumping its messages while the host's async output
+        /// runs; then after runs there.
         /// </summary>
-        public static void OnUiThread(Action body, Func<bool> asyncRunning)
+        public static void OnUiThread(Action body, Func<bool> asyncRunning, Action after)
         {
+            lock (UiWork)
+            {
+                if (_uiThread == null)
+                {
+                    _uiThread = new Thread(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        foreach (var work in UiWork.GetConsumingEnumerable()) work();
+                    }) { IsBackground = true };
+                    _uiThread.SetApartmentState(ApartmentState.STA);
+                    _uiThread.Start();
+                }
+            }
+
             Exception error = null;
-            var thread = new Thread(() =>
+            var done = new ManualResetEventSlim();
+            UiWork.Add(() =>
             {
                 try
                 {
-                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     body();
-                    if (asyncRunning()) Application.Run();
+                    var started = DateTime.Now;
+                    while (asyncRunning() && DateTime.Now - started < TimeSpan.FromSeconds(60))
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+                    after();
                 }
                 catch (Exception ex) { error = ex; }
-            }) { IsBackground = true };
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(60000), "the output did not finish");
+                done.Set();
+            });
+            Assert.True(done.Wait(90000), "the UI thread did not finish");
             if (error != null) throw new Exception("on the UI thread", error);
+            Assert.False(asyncRunning(), "the output did not finish");
+        }
+
+        /// <summary>Runs body on the tests' UI thread.</summary>
+        public static void OnUiThread(Action body)
+        {
+            OnUiThread(body, () => false, () => { });
         }
 
         /// <summary>The view model as COutput creates it, over the host object and these services.</summary>
