@@ -74,10 +74,10 @@ namespace Tests
         [Fact]
         public void Submit_SignsInThroughTheClassicForm_UploadsThePng_PutsItsUrlOnTheClipboard()
         {
-            var host = new RelayHost.Host(TestSupport.NewTempDir());
+            var host = new HostExample.Host(typeof(COutput).Assembly, TestSupport.NewTempDir());
             host.CaptureFile = Path.Combine(TestSupport.NewTempDir(), "capture.png");
             using (var bitmap = new System.Drawing.Bitmap(40, 30)) bitmap.Save(host.CaptureFile);
-            var output = host.CreateOutput();
+            var output = host.CreateOutput<COutput>();
             var console = new StringWriter();
             Console.SetOut(console);
             string clipboard = null;
@@ -118,8 +118,8 @@ namespace Tests
         {
             var queue = "/usr/share/ObsaDex/ObsaDex Recorder/QueuedPresentations";
             var queuedBefore = Directory.GetFiles(queue).Length;
-            var host = new RelayHost.Host(TestSupport.NewTempDir());
-            host.CreateOutput();
+            var host = new HostExample.Host(typeof(COutput).Assembly, TestSupport.NewTempDir());
+            host.CreateOutput<COutput>();
             var capture = Path.Combine(TestSupport.NewTempDir(), "clip.mp4");
             File.WriteAllText(capture, "video");
             var presentation = new SnagitPresentation { Title = "Offline" };

@@ -24,12 +24,12 @@ namespace Tests
             _standIns = standIns;
         }
 
-        private static RelayHost.Host NewHost(string settingsXml = null)
+        private static HostExample.Host NewHost(string settingsXml = null)
         {
             var preferences = TestSupport.NewTempDir();
             if (settingsXml != null)
                 File.WriteAllText(Path.Combine(preferences, "RelayOutputSettings.xml"), settingsXml);
-            return new RelayHost.Host(preferences);
+            return new HostExample.Host(typeof(COutput).Assembly, preferences);
         }
 
         private static string Settings(bool authenticated, params string[] profiles)
@@ -49,7 +49,7 @@ namespace Tests
         {
             var host = NewHost(Settings(true, Profile("1", "Talks & \"demos\"", true), Profile("2", "Other", false), Profile("3", "Screens", true)));
 
-            var menu = host.CreateOutput().GetOutputMenuData();
+            var menu = host.CreateOutput<COutput>().GetOutputMenuData();
 
             Assert.Equal("<menu><menuitem label=\"Send using profile: Talks &amp; &quot;demos&quot;\" id=\"1\" />"
                 + "<menuitem label=\"Send using profile: Screens\" id=\"3\" /><menuseparator />"
@@ -61,7 +61,7 @@ namespace Tests
         {
             var host = NewHost("<RelayPreferences><Profiles>");
 
-            var menu = host.CreateOutput().GetOutputMenuData();
+            var menu = host.CreateOutput<COutput>().GetOutputMenuData();
 
             Assert.Equal("<menu><menuitem label=\"Send to ObsaDex Relay\" id=\"-1\" /><menuseparator /><menuitem label=\"Account...\" id=\"0\" /></menu>", menu);
             var preferences = new RelayPreferencesReaderWriter().LoadRelayPreferences();
@@ -75,7 +75,7 @@ namespace Tests
         public void ViewModel_ChoosesTheLoginFormTheServerAsksFor(LoginTypes loginType, Type formType)
         {
             var host = NewHost();
-            host.CreateOutput();
+            host.CreateOutput<COutput>();
             var viewModel = RelayStandIns.CreateViewModel(host, new FakeRelayService { LoginType = loginType }, null, new FakeTokenLoader(),
                 RelayDestinationViewModel.RelayStateGroup.SubmitState);
 
@@ -91,7 +91,7 @@ namespace Tests
         {
             var host = NewHost(Settings(true));
             host.CaptureFile = "capture.png";
-            host.CreateOutput();
+            host.CreateOutput<COutput>();
             var viewModel = RelayStandIns.CreateViewModel(host, new FakeRelayService(), null, new FakeTokenLoader(),
                 RelayDestinationViewModel.RelayStateGroup.SubmitState);
 
@@ -110,7 +110,7 @@ namespace Tests
                 Assert.False(new UploaderConfig().IsUploaderConfigured());
                 var host = NewHost();
                 host.CaptureFile = "capture.mp4";
-                host.CreateOutput();
+                host.CreateOutput<COutput>();
                 var identity = new FakeTokenLoader { ObsaDexIdentityUser = new ObsaDexIdentityUser { Token = "ann-identity-token", Email = "ann@example.org" } };
                 var viewModel = RelayStandIns.CreateViewModel(host, new RelayService(new RelayRestClient()), new RelayDestinationsService(), identity,
                     RelayDestinationViewModel.RelayStateGroup.ChangeDestinationState);
@@ -135,7 +135,7 @@ namespace Tests
         [Fact]
         public void AccountForm_ShowsTheSavedUser_AndLogOutEmptiesThePreferences()
         {
-            NewHost(Settings(true, Profile("1", "Talks", true))).CreateOutput();
+            NewHost(Settings(true, Profile("1", "Talks", true))).CreateOutput<COutput>();
             RelayStandIns.OnUiThread(() =>
             {
                 using (var accountForm = new AccountForm(new RelayOutput.Uploader.NamedPipeCommunicator(new UploaderConfig())))

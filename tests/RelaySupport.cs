@@ -129,7 +129,7 @@ namespace Tests
         }
 
         /// <summary>The view model as COutput creates it, over the host object and these services.</summary>
-        public static RelayDestinationViewModel CreateViewModel(RelayHost.Host host, IRelayService relayService,
+        public static RelayDestinationViewModel CreateViewModel(HostExample.Host host, IRelayService relayService,
             IRelayDestinationsService destinationsService, IRelayOAuthTokenLoader tokenLoader, RelayDestinationViewModel.RelayStateGroup state)
         {
             var uploaderConfig = new UploaderConfig();

@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using Microsoft.Win32;
@@ -42,32 +43,41 @@ namespace UploaderService
             Console.WriteLine("uploader service on pipe " + PipeName);
             while (true)
             {
-                using (var pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, 1))
-                {
-                    pipe.WaitForConnection();
-                    var frame = new byte[FrameBytes];
-                    int read = 0, count;
-                    while (read < FrameBytes && (count = pipe.Read(frame, read, FrameBytes - read)) > 0)
-                        read += count;
+                // The next instance listens before this one is served, so that a client never
+                // finds the pipe closed between two requests.
+                var pipe = new NamedPipeServerStream(PipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+                pipe.WaitForConnection();
+                new Thread(() => Serve(pipe)) { IsBackground = true }.Start();
+            }
+        }
 
-                    var method = Encoding.Unicode.GetString(frame, 0, MethodBytes).TrimEnd('\0');
-                    var payload = Encoding.UTF8.GetString(frame, MethodBytes, read - MethodBytes);
-                    payload = payload.Substring(0, (payload + '\0').IndexOf('\0'));
-                    string answer;
-                    try
-                    {
+        private static void Serve(NamedPipeServerStream pipe)
+        {
+            using (pipe)
+            {
+                var frame = new byte[FrameBytes];
+                int read = 0, count;
+                while (read < FrameBytes && (count = pipe.Read(frame, read, FrameBytes - read)) > 0)
+                    read += count;
+
+                var method = Encoding.Unicode.GetString(frame, 0, MethodBytes).TrimEnd('\0');
+                var payload = Encoding.UTF8.GetString(frame, MethodBytes, read - MethodBytes);
+                payload = payload.Substring(0, (payload + '\0').IndexOf('\0'));
+                string answer;
+                try
+                {
+                    lock (Published)
                         answer = Handle(method, payload);
-                    }
-                    catch (Exception ex)
-                    {
-                        Console.Error.WriteLine(ex);
-                        answer = "ERROR " + ex.Message;
-                    }
-                    Console.WriteLine("uploader service: " + method + " -> " + answer);
-                    var bytes = Encoding.Unicode.GetBytes(answer);
-                    pipe.Write(bytes, 0, bytes.Length);
-                    pipe.Flush();
                 }
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine(ex);
+                    answer = "ERROR " + ex.Message;
+                }
+                Console.WriteLine("uploader service: " + method + " -> " + answer);
+                var bytes = Encoding.Unicode.GetBytes(answer);
+                pipe.Write(bytes, 0, bytes.Length);
+                pipe.Flush();
             }
         }
 

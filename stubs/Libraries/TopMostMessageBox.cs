@@ -1,0 +1,23 @@
+// Stand-in for the maker's forms library (TechSmith.Forms): a message box that stays above
+// other windows, owned by a hidden top-most window.
+using System.Windows.Forms;
+
+namespace TechSmith.Forms
+{
+    public static class TopMostMessageBox
+    {
+        public static DialogResult Show(string text)
+        {
+            return Show(text, string.Empty);
+        }
+
+        public static DialogResult Show(string text, string caption)
+        {
+            using (var owner = new Form { TopMost = true, ShowInTaskbar = false, Opacity = 0, StartPosition = FormStartPosition.CenterScreen })
+            {
+                owner.Show();
+                return MessageBox.Show(owner, text, caption);
+            }
+        }
+    }
+}
