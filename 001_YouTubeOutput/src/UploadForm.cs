@@ -138,8 +138,10 @@ namespace YouTubeOutput
             // Stored settings are reloaded first, then the values this form covers overwrite them
             // before SaveSettings.
             YouTubeUserSettings.LoadSettings();
+            // OK is set only here, after the title check: Mono closes a modal dialog as soon as
+            // its DialogResult is set, before the button's Click handler runs.
             if (SaveCurrentSettings())
-                Close();
+                DialogResult = DialogResult.OK;
             else
                 DialogResult = DialogResult.None;
         }

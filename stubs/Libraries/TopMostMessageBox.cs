@@ -13,7 +13,8 @@ namespace TechSmith.Forms
 
         public static DialogResult Show(string text, string caption)
         {
-            using (var owner = new Form { TopMost = true, ShowInTaskbar = false, Opacity = 0, StartPosition = FormStartPosition.CenterScreen })
+            using (var owner = new Form { TopMost = true, ShowInTaskbar = false, StartPosition = FormStartPosition.Manual,
+                Location = new System.Drawing.Point(-32000, -32000), Size = new System.Drawing.Size(1, 1) })
             {
                 owner.Show();
                 return MessageBox.Show(owner, text, caption);
