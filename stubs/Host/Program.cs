@@ -29,6 +29,7 @@ namespace HostExample
             var youTubeOutput = relay ? null : host.CreateOutput<YouTubeOutput.COutput>();
             for (var i = 2; i < args.Length; i++)
             {
+                var command = args[i];
                 try
                 {
                     if (relay)
@@ -39,7 +40,7 @@ namespace HostExample
                 catch (Exception ex)
                 {
                     // As the host does: the plug-in's failure is reported, the host goes on.
-                    Console.Error.WriteLine("host: " + args[i] + " failed: " + ex.Message);
+                    Console.Error.WriteLine("host: " + command + " failed: " + ex.Message);
                 }
                 if (host.AsyncRunning)
                     Application.Run();
