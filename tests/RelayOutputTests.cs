@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using RelayOutput;
 using RelayOutput.Models;
@@ -111,8 +113,11 @@ namespace Tests
                 var host = NewHost();
                 host.CaptureFile = "capture.mp4";
                 host.CreateOutput<COutput>();
-                var identity = new FakeTokenLoader { ObsaDexIdentityUser = new ObsaDexIdentityUser { Token = "ann-identity-token", Email = "ann@example.org" } };
-                var viewModel = RelayStandIns.CreateViewModel(host, new RelayService(new RelayRestClient()), new RelayDestinationsService(), identity,
+                // The identity the host leaves for the plug-in, protected for the current user.
+                var identityFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TechSmith", "Snagit", "{C1B6459E-3DAB-4E81-94DC-69729ADD3CC6}");
+                var identityXml = "<IdentityInformation><Token>ann-identity-token</Token><DisplayName>Ann</DisplayName><Email>ann@example.org</Email></IdentityInformation>";
+                File.WriteAllBytes(identityFile, ProtectedData.Protect(Encoding.UTF8.GetBytes(identityXml), null, DataProtectionScope.CurrentUser));
+                var viewModel = RelayStandIns.CreateViewModel(host, new RelayService(new RelayRestClient()), new RelayDestinationsService(), new RelayOAuthTokenLoader(),
                     RelayDestinationViewModel.RelayStateGroup.ChangeDestinationState);
 
                 viewModel.GetDestinationsOnInitialLoad();
@@ -125,6 +130,8 @@ namespace Tests
                 Assert.Equal("team-2", uploaderConfig.TeamId);
                 Assert.Equal(RelayDestinationViewModel.RelayStateGroup.SubmitState, viewModel.ActiveView);
                 Assert.Equal(new[] { "Lectures & talks" }, viewModel.Profiles.Select(p => p.Title));
+                Assert.Equal("ann@example.org", new RelayPreferencesReaderWriter().LoadRelayPreferences().RelayUser.UserName);
+                Assert.False(File.Exists(identityFile));
             }
             finally
             {
