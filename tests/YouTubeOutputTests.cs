@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -79,6 +80,38 @@ namespace Tests
             Assert.Equal("My demo", YouTubeUserSettings.Title);
             Assert.NotEmpty(YouTubeUserSettings.AccessToken);
             Assert.Equal(1000, new FileInfo(Directory.GetFiles(Path.Combine(_store, "videos"), "*.mp4").Single()).Length);
+        }
+
+        [Fact]
+        public void Output_StopsAtAnAccountWithoutAChannel()
+        {
+            var host = NewHost();
+            host.CaptureFile = Path.Combine(TestSupport.NewTempDir(), "capture.mp4");
+            File.WriteAllBytes(host.CaptureFile, new byte[10]);
+            var output = host.CreateOutput<COutput>();
+            SignIn("allow");
+            File.WriteAllText(Path.Combine(_store, "account.xml"), "<account name=\"ann\" channel=\"\" />");
+            var shown = new List<string>();
+
+            RelayStandIns.OnUiThread(() =>
+            {
+                var answer = new Timer { Interval = 200 };
+                answer.Tick += (sender, e) =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        shown.Add(form.GetType().Name);
+                        form.Close();
+                    }
+                };
+                answer.Start();
+                output.Output();
+                answer.Stop();
+            });
+
+            Assert.Equal(new[] { "UnlinkedAccountForm" }, shown.Distinct());
+            Assert.False(host.AsyncRunning);
+            Assert.False(Directory.Exists(Path.Combine(_store, "videos")));
         }
 
         [Fact]
