@@ -45,16 +45,13 @@ namespace RelayOutput.Services
         /// </summary>
         private static string ConfigFilePath()
         {
-            var common = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TechSmith", "Uploader", "UploaderService.config");
+            var common = UploaderConfig.CommonUploaderConfigPath();
             if (File.Exists(common))
                 return common;
 
             using (var serviceKey = RelayConfiguration.GetRelayUploaderServiceRegKey())
             {
-                var imagePath = serviceKey == null ? null : serviceKey.GetValue("ImagePath") as string;
-                if (imagePath == null)
-                    return common;
-                return imagePath.Replace("/service", "").Replace("\"", "").Replace(".exe", ".config");
+                return (serviceKey == null ? null : UploaderConfig.LegacyUploaderConfigPath(serviceKey)) ?? common;
             }
         }
     }

@@ -78,23 +78,37 @@ namespace RelayOutput.Services
 
         private bool LoadDataFromLegacyUploaderConfig(RegistryKey relayUploaderServiceKey)
         {
-            string path = relayUploaderServiceKey.GetValue("ImagePath") as string;
+            string path = LegacyUploaderConfigPath(relayUploaderServiceKey);
             if (path == null)
                 return false;
-            path = path.Replace("/service", "").Replace("\"", "");
-            path = path.Replace(".exe", ".config");
 
             return ReadUploaderConfigFile(path);
         }
 
+        /// <summary>The config beside the service's program, or null when the key names none.</summary>
+        internal static string LegacyUploaderConfigPath(RegistryKey relayUploaderServiceKey)
+        {
+            string path = relayUploaderServiceKey.GetValue("ImagePath") as string;
+            if (path == null)
+                return null;
+            path = path.Replace("/service", "").Replace("\"", "");
+            return path.Replace(".exe", ".config");
+        }
+
         private bool LoadDataFromCommonUploaderConfig()
+        {
+            return ReadUploaderConfigFile(CommonUploaderConfigPath());
+        }
+
+        /// <summary>The shared config, which is read before the legacy one.</summary>
+        internal static string CommonUploaderConfigPath()
         {
             var appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             var techSmithFolder = Path.Combine(appDataFolder, "TechSmith");
             var uploaderFolder = Path.Combine(techSmithFolder, "Uploader");
             var uploaderServiceConfigFilePath = Path.Combine(uploaderFolder, "UploaderService.config");
 
-            return ReadUploaderConfigFile(uploaderServiceConfigFilePath);
+            return uploaderServiceConfigFilePath;
         }
 
         private string CommonUploaderLocation()
