@@ -34,7 +34,6 @@ namespace RelayOutput.ViewModels
         private readonly IRelayPreferencesReaderWriter _relayPreferencesReaderWriter;
         private readonly IRelayService _relayService;
         private readonly IRelayOAuthTokenLoader _relayOAuthTokenLoader;
-        private readonly IUploaderConfig _uploaderConfig;
 
         private RelayStateGroup _activeView;
         private bool? _dialogResult;
@@ -53,7 +52,6 @@ namespace RelayOutput.ViewModels
             _relayPreferencesReaderWriter = relayPreferencesReaderWriter;
             _relayService = relayService;
             _relayOAuthTokenLoader = relayOAuthTokenLoader;
-            _uploaderConfig = uploaderConfig;
             _activeView = relayStateGroup;
 
             Profiles = new ObservableCollection<BindableProfile>();
@@ -114,6 +112,11 @@ namespace RelayOutput.ViewModels
         public ICommand ChangeCommand { get; private set; }
 
         public ICommand RefreshCommand { get; private set; }
+
+        private bool IsImageCapture
+        {
+            get { return _snagIt.CurrentDocumentType == snagDocumentType.sdtImage; }
+        }
 
         /// <summary>Runs once the window has loaded: fills the list the starting state shows.</summary>
         public void GetDestinationsOnInitialLoad()
@@ -184,11 +187,10 @@ namespace RelayOutput.ViewModels
                 }
             }
 
-            var isImage = _snagIt.CurrentDocumentType == snagDocumentType.sdtImage;
             Profiles.Clear();
             foreach (var profile in _relayService.GetProfilesForUser(relayPreferences.RelayUser.AuthCode))
             {
-                if (isImage ? profile.SupportsImageUploads : profile.SupportsVideoUploads)
+                if (IsImageCapture ? profile.SupportsImageUploads : profile.SupportsVideoUploads)
                     Profiles.Add(profile);
             }
             SelectedProfile = Profiles.FirstOrDefault();
@@ -218,7 +220,7 @@ namespace RelayOutput.ViewModels
 
         private SnagitPresentation CreatePresentation()
         {
-            var isImage = _snagIt.CurrentDocumentType == snagDocumentType.sdtImage;
+            var isImage = IsImageCapture;
             var file = new SnagitFile { FileType = isImage ? RelayFileType.ImageFile : RelayFileType.ScreenRecordingFile };
             file.Path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + (isImage ? ".png" : ".mp4"));
             if (isImage)
