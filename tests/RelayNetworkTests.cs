@@ -76,7 +76,15 @@ namespace Tests
         {
             var host = new HostExample.Host(typeof(COutput).Assembly, TestSupport.NewTempDir());
             host.CaptureFile = Path.Combine(TestSupport.NewTempDir(), "capture.png");
-            using (var bitmap = new System.Drawing.Bitmap(40, 30)) bitmap.Save(host.CaptureFile);
+            using (var bitmap = new System.Drawing.Bitmap(300, 250))
+            {
+                // Random pixels, so that the capture stays a few hundred kilobytes as a PNG.
+                var random = new Random(1);
+                for (var x = 0; x < bitmap.Width; x++)
+                    for (var y = 0; y < bitmap.Height; y++)
+                        bitmap.SetPixel(x, y, System.Drawing.Color.FromArgb(random.Next() | unchecked((int)0xFF000000)));
+                bitmap.Save(host.CaptureFile);
+            }
             var output = host.CreateOutput<COutput>();
             var console = new StringWriter();
             Console.SetOut(console);
@@ -108,6 +116,7 @@ namespace Tests
 
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
             Assert.StartsWith("http://127.0.0.1:18765/presentations/", clipboard);
+            Assert.Equal(File.ReadAllBytes(host.CaptureFile), new System.Net.WebClient().DownloadData(clipboard + "/file"));
             Assert.Contains("host: toaster \"Sent to ObsaDex Relay\"", console.ToString());
             Assert.Contains("host: async output finished, succeeded=True", console.ToString());
             Assert.Contains("Send using profile: Screenshots\" id=\"11\"", output.GetOutputMenuData());

@@ -1,6 +1,7 @@
 // Stand-in for the relay server, which is not to be had here. It serves, on 127.0.0.1 at the
 // port given, what the relay plug-in and the uploader service ask of it:
 //   POST /rest.ashx     the REST calls (multipart form, checked against its call signature)
+//   POST /files         a presentation's file, as it is; answers the id that Publish names as fileId
 //   GET  /destinations  the destination list for identity users
 //   GET  /presentations/ID[/file]  each published presentation's page and its file
 // Usage: RelayServer.exe PORT DATAFILE [STOREDIR]. DATAFILE holds the users, their profiles and
@@ -69,6 +70,12 @@ namespace RelayServer
                 string body;
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
                 Reply(context, "text/xml", RestCall(ParseForm(body, context.Request.ContentType)));
+            }
+            else if (path == "files" && context.Request.HttpMethod == "POST")
+            {
+                var fileId = Guid.NewGuid().ToString("N");
+                using (var target = File.Create(Path.Combine(_storeDir, fileId + ".upload"))) context.Request.InputStream.CopyTo(target);
+                Reply(context, "text/plain", fileId);
             }
             else if (path == "destinations")
             {
@@ -177,11 +184,14 @@ namespace RelayServer
                 return Fail("Invalid auth code");
             if (!user.Elements("profile").Any(p => (string)p.Attribute("id") == Field(fields, "profileId")))
                 return Fail("Unknown profile");
+            var upload = Path.Combine(_storeDir, Path.GetFileName(Field(fields, "fileId")) + ".upload");
+            if (!File.Exists(upload))
+                return Fail("Unknown file");
 
             var id = Guid.NewGuid().ToString("N");
             var folder = Directory.CreateDirectory(Path.Combine(_storeDir, id)).FullName;
             var fileName = Path.GetFileName(Field(fields, "fileName"));
-            File.WriteAllBytes(Path.Combine(folder, fileName), Convert.FromBase64String(Field(fields, "fileData")));
+            File.Move(upload, Path.Combine(folder, fileName));
             new XElement("presentation",
                 new XElement("title", Field(fields, "title")), new XElement("description", Field(fields, "description")),
                 new XElement("profileId", Field(fields, "profileId")), new XElement("user", (string)user.Attribute("name")),

@@ -1,7 +1,8 @@
 // Stand-in for the uploader service, a separate local program that is not to be had here. It
 // answers the relay plug-in on the named pipe RelayUploaderService: each connection carries one
 // frame (an 80-byte UTF-16 method, then the UTF-8 payload) and gets one UTF-16 answer.
-//   Upload              the job XML: publishes the job's file on the relay server; SUCCESS
+//   Upload              the job XML: sends the job's file to the relay server's /files, then
+//                       publishes it there with a signed call; SUCCESS
 //   UsageData           the usage file's path: reads it; SUCCESS
 //   GetPresentationUrl  the job's creation date: ErrorCode=0;PresentationUrl=...;
 //   GetLoginType        <ObsaDexLogin><Enabled/><LoginPage/></ObsaDexLogin>, asked of the server
@@ -16,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
+using System.Net;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -119,7 +121,9 @@ namespace UploaderService
             parameters["title"] = text("title");
             parameters["description"] = text("description");
             parameters["fileName"] = Path.GetFileName(file);
-            parameters["fileData"] = Convert.ToBase64String(File.ReadAllBytes(file));
+            // The file goes to the relay server first, as it is; the signed call names its id.
+            using (var web = new WebClient())
+                parameters["fileId"] = Encoding.UTF8.GetString(web.UploadData(new Uri(new Uri(new UploaderConfig().Endpoint), "files"), File.ReadAllBytes(file)));
             var response = new XmlDocument();
             response.XmlResolver = null;
             response.LoadXml(new RelayRestClient().DoRestCall("Relay.Presentation.Publish", parameters));
