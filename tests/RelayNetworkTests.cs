@@ -33,6 +33,8 @@ namespace Tests
             var profiles = relayService.GetProfilesForUser(user.AuthCode);
             Assert.Equal(new[] { "10", "11" }, profiles.Select(p => p.ProfileId));
             Assert.False(profiles[1].SupportsVideoUploads);
+            // The calls' certificate check is their own: the process-wide one is left as it was.
+            Assert.Null(System.Net.ServicePointManager.ServerCertificateValidationCallback);
         }
 
         [Fact]

@@ -66,9 +66,13 @@ namespace Tests
             var menu = host.CreateOutput<COutput>().GetOutputMenuData();
 
             Assert.Equal("<menu><menuitem label=\"Send to ObsaDex Relay\" id=\"-1\" /><menuseparator /><menuitem label=\"Account...\" id=\"0\" /></menu>", menu);
-            var preferences = new RelayPreferencesReaderWriter().LoadRelayPreferences();
+            var readerWriter = new RelayPreferencesReaderWriter();
+            var preferences = readerWriter.LoadRelayPreferences();
             Assert.False(preferences.IsAuthenticated());
             Assert.Empty(preferences.Profiles);
+
+            File.WriteAllText(Path.Combine(host.PreferencesDir, "RelayOutputSettings.xml"), "<RelayPreferences><Profiles>");
+            Assert.Empty(readerWriter.LoadRelayPreferences().Profiles);
         }
 
         [Theory]
@@ -86,6 +90,38 @@ namespace Tests
                 using (var form = viewModel.CreateLoginForm(new RelayPreferences()))
                     Assert.IsType(formType, form);
             });
+        }
+
+        [Fact]
+        public void IdentityLoginForm_AnErrorAsTheFirstParameter_ShowsItAndCancels()
+        {
+            NewHost().CreateOutput<COutput>();
+            var result = DialogResult.None;
+            var messages = new List<string>();
+            RelayStandIns.OnUiThread(() =>
+            {
+                var form = new SOLVOFENLoginForm(new RelayPreferences(), "http://127.0.0.1/login");
+                form.FormClosed += (sender, e) => result = form.DialogResult;
+                form.Show();
+                var answer = new Timer { Interval = 200 };
+                answer.Tick += (sender, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                    {
+                        messages.Add(string.Concat(box.Controls.Cast<Control>().Select(c => c.Text)));
+                        box.Close();
+                    }
+                };
+                answer.Start();
+                // The browser's report of the redirect, which no engine here makes.
+                typeof(WebBrowser).GetMethod("OnNavigated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(form.Controls.OfType<RelayOutput.Custom_Controls.WebBrowser2>().Single(),
+                        new object[] { new WebBrowserNavigatedEventArgs(new Uri("http://127.0.0.1/login/done?error=denied&success=false")) });
+                answer.Dispose();
+            });
+
+            Assert.Equal(DialogResult.Cancel, result);
+            Assert.Single(messages);
         }
 
         [Fact]
@@ -135,6 +171,25 @@ namespace Tests
             }
             finally
             {
+                RelayStandIns.InstallUploader(RelayStandIns.Endpoint);
+            }
+        }
+
+        [Fact]
+        public void UploaderCheck_ASharedUploaderThatNoServiceKeyNames_IsNotTheProperOne()
+        {
+            var sharedUploader = (string)typeof(UploaderConfig).GetMethod("CommonUploaderLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new UploaderConfig(), null);
+            Directory.CreateDirectory(Path.GetDirectoryName(sharedUploader));
+            File.WriteAllText(sharedUploader, "");
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\services\ObsaDex Uploader Service");
+            try
+            {
+                Assert.False(new UploaderConfig().IsProperUploaderInstalled());
+            }
+            finally
+            {
+                File.Delete(sharedUploader);
                 RelayStandIns.InstallUploader(RelayStandIns.Endpoint);
             }
         }

@@ -106,7 +106,7 @@ namespace RelayOutput
 
                 if (isUploaderVersionTooOld)
                 {
-                    var restartCountdown = new UpdateRelayForm();
+                    using var restartCountdown = new UpdateRelayForm();
                     restartCountdown.ShowDialog();
 
                     isRelayRecorderInstalled = false;

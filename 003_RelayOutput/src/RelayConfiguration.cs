@@ -62,7 +62,8 @@ namespace RelayOutput
 
 				if (key != null)
 				{
-					path = key.GetValue("RecorderFilesDirectory") as string;
+					using (key)
+						path = key.GetValue("RecorderFilesDirectory") as string;
 				}
 			}
 			catch (Exception ex)

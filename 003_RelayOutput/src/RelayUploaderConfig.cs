@@ -59,7 +59,7 @@ namespace RelayOutput
 			}
 
 			//If the default endpoint takes too long or throws an exception, try any other endpoint:
-			if (_endpoints.Count > 1)
+			if (_endpoints.Count > 0)
 			{
 				for (int i = 0; i < _endpoints.Count; i++)
 				{
@@ -79,7 +79,7 @@ namespace RelayOutput
 				}
 			}
 
-			//We couldn't even reach our lowest priority endpoint (or only had one endpoint specified).
+			//We couldn't even reach our lowest priority endpoint.
 			//Return the default endpoint, and let the calling function handle any errors.
 			return _defaultEndpoint;
 		}

@@ -31,7 +31,7 @@ namespace RelayOutput.Services
             CreateSettingsDirectory();
             if (!File.Exists(SettingsPathWithFileName))
             {
-                SaveRelayPreferences(new RelayPreferences());
+                SaveRelayPreferences(relayPreferences = new RelayPreferences());
             }
             else
             {
@@ -49,7 +49,7 @@ namespace RelayOutput.Services
                 catch (Exception)
                 {
                     File.Delete(SettingsPathWithFileName);
-                    SaveRelayPreferences(new RelayPreferences());
+                    SaveRelayPreferences(relayPreferences = new RelayPreferences());
                 }
             }
 

@@ -44,15 +44,14 @@ namespace RelayOutput.Services
 
             string strPost = str;
 
-            ServicePointManager.ServerCertificateValidationCallback =
+            ServicePointManager.Expect100Continue = false;
+
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_uploaderConfig.Endpoint);
+            request.ServerCertificateValidationCallback =
                 delegate(object senderWut, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
                 {
                     return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None || _uploaderConfig.IgnoreSsl;
                 };
-
-            ServicePointManager.Expect100Continue = false;
-
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_uploaderConfig.Endpoint);
 
             UTF8Encoding encoding = new UTF8Encoding();
             byte[] postData = encoding.GetBytes(strPost);

@@ -135,7 +135,7 @@ namespace RelayOutput.Services
             //  Commonly prefer the common uploader location over the legacy uploader location
             RegistryKey relayUploaderServiceKey = RelayConfiguration.GetRelayUploaderServiceRegKey();
 
-            string path = relayUploaderServiceKey.GetValue("ImagePath") as string;
+            string path = relayUploaderServiceKey?.GetValue("ImagePath") as string;
 
             if (path == null)
                 return false;

@@ -61,7 +61,7 @@ namespace RelayOutput.UI
                     {
                         string cookieName = cookie.Substring(0, count);
                         string cookieValue = cookie.Substring(count + 1);
-                        InternetSetCookieEx(url, cookieName, "expires = Sat,01-Jan-2000 00:00:00 GMT", INTERNET_COOKIE_HTTPONLY, IntPtr.Zero);
+                        InternetSetCookieEx(url, cookieName, cookieValue + "; expires = Sat,01-Jan-2000 00:00:00 GMT", INTERNET_COOKIE_HTTPONLY, IntPtr.Zero);
                     }
                 }
 
@@ -83,6 +83,8 @@ namespace RelayOutput.UI
                 if (useTechSmithLogin == true)
                 {
                     var wb = new WebBrowser();
+                    // The form owns the browser, so it is released with the form.
+                    (components ?? (components = new System.ComponentModel.Container())).Add(wb);
                     wb.Navigate(new Uri(loginUrl + Constants.ObsaDexRelayAPIKey + "&logout=true"));
                     ExpireCookies("https://google.com/");
                     ExpireCookies("https://twitter.com/");

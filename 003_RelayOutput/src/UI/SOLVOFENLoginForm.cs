@@ -65,7 +65,7 @@ namespace RelayOutput.UI
 												// case.
 												if (lowerCaseNavigatedUrl.Contains("success=true") || lowerCaseNavigatedUrl.Contains("error="))
 												{
-													var tokens = new System.Collections.Generic.List<string>(navigatedUrl.Split('&'));
+													var tokens = new System.Collections.Generic.List<string>(navigatedUrl.Split('?', '&'));
 
 													// Logging is off here because having no error token
 													// is the normal success case.
