@@ -173,7 +173,7 @@ namespace YouTubeOutput
         {
             var oAuthUri = new Uri(_youTubeLibrary.GetOAuthUrl(OAuthCallbackUrl));
 
-            var browserDialog = new WebBrowserThatFiresNavigatingForRedirects {Text = Resources.OAUTH_FORM_TITLE};
+            using var browserDialog = new WebBrowserThatFiresNavigatingForRedirects {Text = Resources.OAUTH_FORM_TITLE};
             browserDialog.Load += (sender, e) =>
                                       {
                                           browserDialog.Navigate(oAuthUri);
@@ -220,7 +220,7 @@ namespace YouTubeOutput
         {
             if (_youTubeLibrary.IsUnlinkedAccount())
             {
-                var unlinkedAccountForm = new UnlinkedAccountForm();
+                using var unlinkedAccountForm = new UnlinkedAccountForm();
                 unlinkedAccountForm.ShowDialog();
                 return true;
             }
@@ -271,13 +271,13 @@ namespace YouTubeOutput
         }
 
         /// <summary>
-        /// Marshals UI work through UiDispatcher. A cancel without an error skips the clipboard and
-        /// toast but is still counted as success below.
+        /// Marshals UI work through UiDispatcher. A cancel skips the clipboard and toast and ends
+        /// as failed, without the error message.
         /// </summary>
         private void UploadCompleted(YouTubeLib lib, Exception error, bool wasCancelled)
         {
-            bool success = (error == null);
-            if (success && !wasCancelled)
+            bool success = (error == null) && !wasCancelled;
+            if (success)
             {
                 try
                 {
@@ -305,7 +305,8 @@ namespace YouTubeOutput
 
             if( !success)
             {
-                TopMostMessageBox.Show( Resources.ERROR_UPLOAD_FAILED, Resources.ERROR_TITLE);
+                if (!wasCancelled)
+                    TopMostMessageBox.Show( Resources.ERROR_UPLOAD_FAILED, Resources.ERROR_TITLE);
                 UiDispatcher.Invoke(new System.Action(() => FinishOutputProgress(false)));
             }
             else

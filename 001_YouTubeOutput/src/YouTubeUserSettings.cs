@@ -1,6 +1,7 @@
 namespace YouTubeOutput
 {
     using System;
+    using System.Globalization;
     using System.IO;
     using System.Text;
     using System.Xml;
@@ -157,10 +158,9 @@ namespace YouTubeOutput
                                 RefreshToken = xmlReader.GetAttribute("value");
                                 break;
                             case "tokenExpiry":
-                                // The expiry is written with the default DateTime.ToString, so it
-                                // parses back only under a culture whose date format matches the
-                                // one used when saving.
-                                AccessTokenExpiry = DateTime.Parse(xmlReader.GetAttribute("value"));
+                                // The expiry is written in the invariant culture's format, so it
+                                // parses back whatever the user's culture is.
+                                AccessTokenExpiry = DateTime.Parse(xmlReader.GetAttribute("value"), CultureInfo.InvariantCulture);
                                 break;
                             case "HDTag":
                                 // Only "1" means true; any other integer reads as false, and a
@@ -230,9 +230,9 @@ namespace YouTubeOutput
                 xmlWriter.WriteAttributeString("value", RefreshToken);
                 xmlWriter.WriteEndElement();
                 xmlWriter.WriteStartElement("tokenExpiry");
-                // Written in the current culture's format; see the matching DateTime.Parse in
+                // Written in the invariant culture's format; see the matching DateTime.Parse in
                 // LoadSettings.
-                xmlWriter.WriteAttributeString("value", AccessTokenExpiry.ToString());
+                xmlWriter.WriteAttributeString("value", AccessTokenExpiry.ToString(CultureInfo.InvariantCulture));
                 xmlWriter.WriteEndElement();
                 xmlWriter.WriteStartElement("HDTag");
                 // Flags are stored as 1 or 0, matching the "== 1" test in LoadSettings.
