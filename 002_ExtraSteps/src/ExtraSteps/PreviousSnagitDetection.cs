@@ -70,7 +70,7 @@ namespace ExtraSteps
             {
                 if (CheckForUninstallString(productCode))
                 {
-                    Process msiexecProcess = new Process();
+                    using Process msiexecProcess = new Process();
 
                     msiexecProcess.StartInfo.FileName = "msiexec.exe";
                     // /X removes the product with this code and /qn runs with no user interface,
