@@ -26,7 +26,6 @@ namespace ExtraSteps
 
                 if (result == false)
                 {
-                    result = false;
                     break;
                 }
             }
