@@ -284,8 +284,8 @@ namespace YouTubeOutput
                     bool hd = YouTubeUserSettings.ClipboardHDTag;
                     bool autoplay = YouTubeUserSettings.ClipboardAutoplayTag;
                     bool loop = YouTubeUserSettings.ClipboardLoopTag;
-                    bool fullWind = YouTubeUserSettings.ClipboardFullWindow;
-                    ToasterAndClipboardManager.UploadUrl = lib.GetUploadUrl(hd, autoplay, loop, fullWind);
+                    bool fullWindow = YouTubeUserSettings.ClipboardFullWindow;
+                    ToasterAndClipboardManager.UploadUrl = lib.GetUploadUrl(hd, autoplay, loop, fullWindow);
                     ToasterAndClipboardManager.EmbedCode = lib.GetEmbedCode(hd, autoplay, loop);
                     // Forces the bar to 100% before the clipboard and toast.
                     UploadProgress(1.0);

@@ -100,7 +100,7 @@ namespace YouTubeOutput
             set { _settingsDirectory = value; }
         }
 
-        private static string _settingsPathWithFileName
+        private static string SettingsPathWithFileName
         {
             // With the default empty directory this gives "\YouTubeOutputSettings.xml", a path at
             // the root of the current drive.
@@ -116,14 +116,14 @@ namespace YouTubeOutput
             CreateSettingsDirectory();
 
             // If the settings file doesn't exist we'll create one.
-            if (!File.Exists(_settingsPathWithFileName))
+            if (!File.Exists(SettingsPathWithFileName))
             {
                 // A fresh file is written from the current in-memory values so the read below
                 // always has a file to open.
                 SaveSettings();
             }
 
-            XmlTextReader xmlReader = new XmlTextReader(_settingsPathWithFileName); // Use faster reader because we don't need to validate.
+            XmlTextReader xmlReader = new XmlTextReader(SettingsPathWithFileName); // Use faster reader because we don't need to validate.
             // Without a resolver, no external DTD or entity referenced by the file is fetched.
             xmlReader.XmlResolver = null;
             try
@@ -199,7 +199,7 @@ namespace YouTubeOutput
         {
             CreateSettingsDirectory();
 
-            XmlTextWriter xmlWriter = new XmlTextWriter(_settingsPathWithFileName, Encoding.UTF8);
+            XmlTextWriter xmlWriter = new XmlTextWriter(SettingsPathWithFileName, Encoding.UTF8);
             try
             {
                 xmlWriter.Formatting = Formatting.Indented;
@@ -260,7 +260,7 @@ namespace YouTubeOutput
                 xmlWriter.Close();
                 // A partly written file would fail to load later, so it is removed and
                 // LoadSettings then recreates it from the current values.
-                File.Delete(_settingsPathWithFileName);
+                File.Delete(SettingsPathWithFileName);
             }
         }
 
@@ -314,9 +314,7 @@ namespace YouTubeOutput
         {
             ClipboardContentsSetting = ClipboardContents.Url;
             PrivacySetting = Privacy.Public;
-            // 900 seconds is 15 minutes.
             MaxVideoLengthInSeconds = 900; // 15 Minutes is the default.
-            // 2048 MB is 2 GB.
             MaxVideoSizeInMegabytes = 2048; // 2 Gigabytes is the default.
             AccessToken = string.Empty;
             RefreshToken = string.Empty;
