@@ -194,7 +194,7 @@ namespace RelayOutput
 			if (!hasSelectedProfile)
 			{
 				// "-1" marks the generic item that is shown when no profile is selected.
-				menuXML.Append(string.Format("<menuitem label=\"Send to ObsaDex Relay\" id=\"{0}\" />", ("-1")));
+				menuXML.Append(string.Format("<menuitem label=\"Send to ObsaDex Relay\" id=\"{0}\" />", "-1"));
 			}
 
 			menuXML.Append("<menuseparator />");

@@ -26,7 +26,7 @@ namespace RelayOutput
 
 		public static void DisplayWebExceptionErrorMessage(WebException webException)
 		{
-			// Four statuses have their own messages. All other statuses show the default one.
+			// Three statuses have their own messages. All other statuses show the default one.
 			switch (webException.Status)
 			{
 				case WebExceptionStatus.NameResolutionFailure:

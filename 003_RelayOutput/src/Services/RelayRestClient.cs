@@ -42,23 +42,21 @@ namespace RelayOutput.Services
             // add closing boundry
             str += "--" + Boundary + "--\r\n";
 
-            string strPost = str;
-
             ServicePointManager.Expect100Continue = false;
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_uploaderConfig.Endpoint);
             request.ServerCertificateValidationCallback =
-                delegate(object senderWut, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+                delegate(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
                 {
                     return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None || _uploaderConfig.IgnoreSsl;
                 };
 
             UTF8Encoding encoding = new UTF8Encoding();
-            byte[] postData = encoding.GetBytes(strPost);
+            byte[] postData = encoding.GetBytes(str);
             request.Method = "POST";
             request.KeepAlive = false;
             request.Timeout = 10000000;
-            request.ContentType = "multipart/form-data; boundary=\"REST_MIME_20120113035713\"";
+            request.ContentType = "multipart/form-data; boundary=\"" + Boundary + "\"";
             request.ContentLength = postData.Length;
 
             using (var output = request.GetRequestStream())

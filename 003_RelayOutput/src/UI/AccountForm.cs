@@ -47,8 +47,7 @@ namespace RelayOutput.UI
             if (success && datasize>0)
             {
                 StringBuilder cookieData = new StringBuilder( Convert.ToInt32(datasize));
-                string name = null;
-                success = InternetGetCookieEx(url, name, cookieData, ref datasize,INTERNET_COOKIE_HTTPONLY, IntPtr.Zero);
+                success = InternetGetCookieEx(url, null, cookieData, ref datasize,INTERNET_COOKIE_HTTPONLY, IntPtr.Zero);
                 if (!success)
                     return;
 

@@ -76,8 +76,7 @@ namespace RelayOutput.Uploader
 			// progress.
 			if (_statusReporter != null)
 			{
-				var url = outputUrl;
-				_statusReporter.FinishOutputProgress(success, ref url);
+				_statusReporter.FinishOutputProgress(success, ref outputUrl);
 			}
 
 			if (_progressBar != null)
@@ -195,14 +194,14 @@ namespace RelayOutput.Uploader
 					return;
 				}
 
-				// With no absolute URL, a failed login yields null, so nothing is copied.
+				// With no absolute URL, an ObsaDex login yields null, so nothing is copied.
 				// Otherwise the server's hyperlink is used.
 				if(!Uri.IsWellFormedUriString(presentationUrl, UriKind.Absolute))
 				{
-					bool? bloginFailed;
+					bool? shouldUseObsaDexLogin;
 					string loginUrl;
-					_namedPipeCommunicator.SendGetLoginTypeRequest(out bloginFailed, out loginUrl);
-					presentationUrl = bloginFailed == true ? null : uploaderConfig.EndpointForHyperlink;
+					_namedPipeCommunicator.SendGetLoginTypeRequest(out shouldUseObsaDexLogin, out loginUrl);
+					presentationUrl = shouldUseObsaDexLogin == true ? null : uploaderConfig.EndpointForHyperlink;
 				}
 			}
 			else

@@ -53,10 +53,8 @@ namespace RelayOutput.Uploader
 				}
 				File.Copy(snagitFile.Path, path);
 
-				var snagitMediaFile = snagitFile;
-
-				snagitMediaFile.Path = path;
-				AddFilesToXML(snagitMediaFile);
+				snagitFile.Path = path;
+				AddFilesToXML(snagitFile);
 			}
 		}
 

@@ -174,7 +174,7 @@ namespace RelayOutput.Uploader
 
 					// There is a single read of at most 102400 bytes, which is 51200 UTF-16
 					// characters. Anything beyond that is not read.
-					var respBytes = new byte[102400];
+					var respBytes = new byte[PipeRequest.PIPEBUFFERBYTES];
 					int bytesRead = pipe.Read(respBytes, 0, respBytes.Length);
 
 					if (bytesRead > 0)
